@@ -95,7 +95,7 @@ namespace TestTetris {
 			this.tetrisBoard2.BackColor = System.Drawing.Color.Black;
 			this.tetrisBoard2.BackgroundImage = ((System.Drawing.Image) (resources.GetObject("tetrisBoard2.BackgroundImage")));
 			this.tetrisBoard2.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.tetrisBoard2.CellShape = Tetris.CellShapeType.SquareShape;
+			this.tetrisBoard2.CellShape = Tetris.CellShapeType.Square;
 			this.tetrisBoard2.Controls.Add(this.tetrisShape12);
 			this.tetrisBoard2.Controls.Add(this.tetrisShape11);
 			this.tetrisBoard2.Controls.Add(this.tetrisShape10);
@@ -111,7 +111,7 @@ namespace TestTetris {
 			this.tetrisBoard2.PreviewTetrisShape = this.tetrisShape6;
 			this.tetrisBoard2.RightKey = Tetris.TetrisKeys.Right;
 			this.tetrisBoard2.RotateKey = Tetris.TetrisKeys.Up;
-			this.tetrisBoard2.RowRemovalAnimation = Tetris.RowRemovalAnimationType.FadeOutAnimation;
+			this.tetrisBoard2.RowRemovalAnimation = Tetris.RowRemovalAnimationType.FadeOut;
 			this.tetrisBoard2.Score = 0;
 			this.tetrisBoard2.Size = new System.Drawing.Size(201, 451);
 			this.tetrisBoard2.SmoothAnimation = true;
@@ -130,7 +130,7 @@ namespace TestTetris {
 			this.tetrisShape12.BlockSize = 25;
 			this.tetrisShape12.Location = new System.Drawing.Point(24, 16);
 			this.tetrisShape12.Name = "tetrisShape12";
-			this.tetrisShape12.ShapeType = Tetris.TetrisShapeType.Stick;
+			this.tetrisShape12.ShapeType = Tetris.TetrisShapeType.IShape;
 			this.tetrisShape12.Size = new System.Drawing.Size(100, 25);
 			this.tetrisShape12.TabIndex = 6;
 			this.tetrisShape12.TabStop = false;
@@ -143,7 +143,7 @@ namespace TestTetris {
 			this.tetrisShape11.BlockSize = 25;
 			this.tetrisShape11.Location = new System.Drawing.Point(48, 168);
 			this.tetrisShape11.Name = "tetrisShape11";
-			this.tetrisShape11.ShapeType = Tetris.TetrisShapeType.LeftLineShape;
+			this.tetrisShape11.ShapeType = Tetris.TetrisShapeType.LShape;
 			this.tetrisShape11.Size = new System.Drawing.Size(75, 50);
 			this.tetrisShape11.TabIndex = 5;
 			this.tetrisShape11.TabStop = false;
@@ -156,7 +156,7 @@ namespace TestTetris {
 			this.tetrisShape10.BlockSize = 25;
 			this.tetrisShape10.Location = new System.Drawing.Point(40, 288);
 			this.tetrisShape10.Name = "tetrisShape10";
-			this.tetrisShape10.ShapeType = Tetris.TetrisShapeType.RightLineShape;
+			this.tetrisShape10.ShapeType = Tetris.TetrisShapeType.LLShape;
 			this.tetrisShape10.Size = new System.Drawing.Size(75, 50);
 			this.tetrisShape10.TabIndex = 4;
 			this.tetrisShape10.TabStop = false;
@@ -169,7 +169,7 @@ namespace TestTetris {
 			this.tetrisShape9.BlockSize = 25;
 			this.tetrisShape9.Location = new System.Drawing.Point(96, 48);
 			this.tetrisShape9.Name = "tetrisShape9";
-			this.tetrisShape9.ShapeType = Tetris.TetrisShapeType.Zshape;
+			this.tetrisShape9.ShapeType = Tetris.TetrisShapeType.ZShape;
 			this.tetrisShape9.Size = new System.Drawing.Size(75, 50);
 			this.tetrisShape9.TabIndex = 3;
 			this.tetrisShape9.TabStop = false;
@@ -182,7 +182,7 @@ namespace TestTetris {
 			this.tetrisShape8.BlockSize = 25;
 			this.tetrisShape8.Location = new System.Drawing.Point(72, 216);
 			this.tetrisShape8.Name = "tetrisShape8";
-			this.tetrisShape8.ShapeType = Tetris.TetrisShapeType.Pyramid;
+			this.tetrisShape8.ShapeType = Tetris.TetrisShapeType.TShape;
 			this.tetrisShape8.Size = new System.Drawing.Size(75, 50);
 			this.tetrisShape8.TabIndex = 2;
 			this.tetrisShape8.TabStop = false;
@@ -195,7 +195,7 @@ namespace TestTetris {
 			this.tetrisShape7.BlockSize = 25;
 			this.tetrisShape7.Location = new System.Drawing.Point(72, 112);
 			this.tetrisShape7.Name = "tetrisShape7";
-			this.tetrisShape7.ShapeType = Tetris.TetrisShapeType.Block;
+			this.tetrisShape7.ShapeType = Tetris.TetrisShapeType.Square;
 			this.tetrisShape7.Size = new System.Drawing.Size(50, 50);
 			this.tetrisShape7.TabIndex = 1;
 			this.tetrisShape7.TabStop = false;
@@ -208,7 +208,7 @@ namespace TestTetris {
 			this.tetrisShape6.BlockSize = 25;
 			this.tetrisShape6.Location = new System.Drawing.Point(224, 8);
 			this.tetrisShape6.Name = "tetrisShape6";
-			this.tetrisShape6.ShapeType = Tetris.TetrisShapeType.RightLineShape;
+			this.tetrisShape6.ShapeType = Tetris.TetrisShapeType.LLShape;
 			this.tetrisShape6.Size = new System.Drawing.Size(75, 50);
 			this.tetrisShape6.TabIndex = 1;
 			this.tetrisShape6.TabStop = false;
@@ -340,7 +340,7 @@ namespace TestTetris {
 			this.tbTetrisDelay.SmallChange = 100;
 			this.tbTetrisDelay.TabIndex = 7;
 			this.tbTetrisDelay.TickFrequency = 100;
-			this.tbTetrisDelay.Value = 800;
+			this.tbTetrisDelay.Value = 500;
 			this.tbTetrisDelay.Scroll += new System.EventHandler(this.tbTetrisDelay_ValueChanged);
 			// 
 			// label1
@@ -415,8 +415,8 @@ namespace TestTetris {
 
 		/// <summary>
 		/// Wired to Scroll, not ValueChanged, so only user dragging or arrow keys update the board;
-		/// setting tbTetrisDelay.Value in code does not. The board starts at 500 while the slider
-		/// shows 800, until the first scroll.
+		/// setting tbTetrisDelay.Value in code does not. The slider starts at the board's delay,
+		/// 500.
 		/// </summary>
 		private void tbTetrisDelay_ValueChanged( object sender, System.EventArgs e ) {
 			// Value stays within the slider's range of 100 to 1000 in steps of 100 for small
@@ -436,56 +436,56 @@ namespace TestTetris {
 		/// </summary>
 		private void rbSquare_CheckedChanged( object sender, System.EventArgs e ) {
 			if ( rbSquare.Checked ) {
-				tetrisBoard2.CellShape = CellShapeType.SquareShape;
+				tetrisBoard2.CellShape = CellShapeType.Square;
 			}
 			tetrisBoard2.TetrisSetFocus();
 		}
 
 		private void rbBall_CheckedChanged( object sender, System.EventArgs e ) {
 			if ( rbBall.Checked ) {
-				tetrisBoard2.CellShape = CellShapeType.BallShape;
+				tetrisBoard2.CellShape = CellShapeType.Ball;
 			}
 			tetrisBoard2.TetrisSetFocus();
 		}
 
 		private void rbTriangle_CheckedChanged( object sender, System.EventArgs e ) {
 			if ( rbTriangle.Checked ) {
-				tetrisBoard2.CellShape = CellShapeType.TriangleShape;
+				tetrisBoard2.CellShape = CellShapeType.Triangle;
 			}
 			tetrisBoard2.TetrisSetFocus();
 		}
 
 		private void rbDiamond_CheckedChanged( object sender, System.EventArgs e ) {
 			if ( rbDiamond.Checked ) {
-				tetrisBoard2.CellShape = CellShapeType.DiamondShape;
+				tetrisBoard2.CellShape = CellShapeType.Diamond;
 			}
 			tetrisBoard2.TetrisSetFocus();
 		}
 
 		private void rbBlink_CheckedChanged( object sender, System.EventArgs e ) {
 			if ( rbBlink.Checked ) {
-				tetrisBoard2.RowRemovalAnimation = RowRemovalAnimationType.BlinkAnimation;
+				tetrisBoard2.RowRemovalAnimation = RowRemovalAnimationType.Blink;
 			}
 			tetrisBoard2.TetrisSetFocus();
 		}
 
 		private void rbSlideOff_CheckedChanged( object sender, System.EventArgs e ) {
 			if ( rbSlideOff.Checked ) {
-				tetrisBoard2.RowRemovalAnimation = RowRemovalAnimationType.SlideOffAnimation;
+				tetrisBoard2.RowRemovalAnimation = RowRemovalAnimationType.SlideOff;
 			}
 			tetrisBoard2.TetrisSetFocus();
 		}
 
 		private void rbSinkIn_CheckedChanged( object sender, System.EventArgs e ) {
 			if ( rbSinkIn.Checked ) {
-				tetrisBoard2.RowRemovalAnimation = RowRemovalAnimationType.SinkInAnimation;
+				tetrisBoard2.RowRemovalAnimation = RowRemovalAnimationType.SinkIn;
 			}
 			tetrisBoard2.TetrisSetFocus();
 		}
 
 		private void rbFadeOut_CheckedChanged( object sender, System.EventArgs e ) {
 			if ( rbFadeOut.Checked ) {
-				tetrisBoard2.RowRemovalAnimation = RowRemovalAnimationType.FadeOutAnimation;
+				tetrisBoard2.RowRemovalAnimation = RowRemovalAnimationType.FadeOut;
 			}
 			tetrisBoard2.TetrisSetFocus();
 		}

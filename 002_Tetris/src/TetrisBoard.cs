@@ -535,19 +535,13 @@ namespace Tetris
         /// Toggles the pausing of the game
         public void TogglePauseGame()
         {
-            // Pausing stops whichever timer is driving the drop: timer2 in smooth mode, timer1
-            // otherwise.
+            // Pausing stops both timers, since in smooth mode timer1 and timer2 take turns
+            // driving the drop; resuming starts timer1, which hands over to timer2 in smooth mode.
             if (_gameactive)
             {
                 _gamepaused = !_gamepaused;
-                if (_smoothanimation)
-                {
-                    this.timer2.Enabled = !_gamepaused;
-                }
-                else
-                {
-                    this.timer1.Enabled = !_gamepaused;
-                }
+                this.timer2.Enabled = false;
+                this.timer1.Enabled = !_gamepaused;
                 DrawBoard();
             }
         }
