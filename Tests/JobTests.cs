@@ -305,6 +305,16 @@ namespace TetrisTests
 					Assert.Equal(ticked, play.FilledCount() > 0);
 				}
 			}
+			// Boards of 5 to 11 rows take obstacles too, placed inside the board.
+			foreach (int rows in new[] { 11, 5 })
+			{
+				using (Play play = new Play(obstacles: true))
+				{
+					play.Board.TetrisRows = rows;
+					play.Press(Keys.S);
+					Assert.True(play.FilledCount() > 0);
+				}
+			}
 		}
 
 		[Fact]

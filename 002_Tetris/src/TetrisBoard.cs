@@ -23,6 +23,7 @@ namespace Tetris
         private TetrisShape _previewcontrol = null;
         private TetrisShape _preview = null;
         private TetrisShape _ts;
+        private static readonly Random _random = new Random();
         private int _score;
         private Color _textcolor = Color.Yellow;
         private int _rows;
@@ -609,6 +610,10 @@ namespace Tetris
                 _ts.EraseShape(_blocksize);
                 TetrisShape s = this.Rotate(_ts);
                 this.Controls.Remove(_ts);
+                if (s != _ts)
+                {
+                    _ts.Dispose();
+                }
                 this._ts = s;
                 this.Controls.Add(this._ts);
                 _ts.DrawShape(_blocksize);
@@ -673,8 +678,8 @@ namespace Tetris
                 // divides by zero.
                 int randx = r.Next(1000) % (_size.Width - 4) + 1;
                 // Obstacles are placed with randy from 8 to Height-4, keeping the top 8 rows free
-                // for new pieces. A board with 11 rows or fewer gives a modulo of zero or less.
-                int randy = r.Next(1000) % (_size.Height - 7 - 4) + 1 + 7;
+                // for new pieces. A board of 11 rows or fewer puts them at Height-4, still inside it.
+                int randy = r.Next(1000) % Math.Max(_size.Height - 7 - 4, 1) + 1 + Math.Min(7, _size.Height - 5);
 
                 ts._color = Color.White;
                 ts._fillcolor = Color.FromArgb(200,200, 200, 200); // semi transparent
@@ -973,6 +978,7 @@ namespace Tetris
                 this.PasteShape(ts);
                 this.Controls.Remove(ts);
                 this.CheckLines(ts);
+                ts.Dispose();
                 this.LaunchNextPiece();
                 return true;
             }
@@ -1033,7 +1039,9 @@ namespace Tetris
                     pgb.CenterColor = c.CellColor;
                     pgb.SurroundColors = new Color[] { c.CellFillColor };
                     grorg.FillPath(pgb, gp);
-                    grorg.DrawPath(new Pen(c.CellFillColor), gp);
+                    Pen pen = new Pen(c.CellFillColor);
+                    grorg.DrawPath(pen, gp);
+                    pen.Dispose();
                     pgb.Dispose();
                     gp.Dispose();
                 }
@@ -1118,7 +1126,9 @@ namespace Tetris
                     pgb.CenterColor = c.CellColor;
                     pgb.SurroundColors = new Color[] { c.CellFillColor };
                     grorg.FillPath(pgb, gp);
-                    grorg.DrawPath(new Pen(c.CellFillColor), gp);
+                    Pen pen = new Pen(c.CellFillColor);
+                    grorg.DrawPath(pen, gp);
+                    pen.Dispose();
                     pgb.Dispose();
                     gp.Dispose();
                 }
@@ -1192,7 +1202,9 @@ namespace Tetris
                     pgb.CenterColor = Color.FromArgb(alpha, c.CellColor.R, c.CellColor.G, c.CellColor.B);
                     pgb.SurroundColors = new Color[] { Color.FromArgb(alpha, c.CellFillColor.R, c.CellFillColor.G, c.CellFillColor.B) };
                     grorg.FillPath(pgb, gp);
-                    grorg.DrawPath(new Pen(Color.FromArgb(alpha, c.CellFillColor.R, c.CellFillColor.G, c.CellFillColor.B), 1), gp);
+                    Pen pen = new Pen(Color.FromArgb(alpha, c.CellFillColor.R, c.CellFillColor.G, c.CellFillColor.B), 1);
+                    grorg.DrawPath(pen, gp);
+                    pen.Dispose();
                     pgb.Dispose();
                     gp.Dispose();
                 }
@@ -1487,7 +1499,9 @@ namespace Tetris
                             pgb.CenterColor = c.CellColor;
                             pgb.SurroundColors = new Color[] { c.CellFillColor };
                             g.FillPath(pgb, gp);
-                            g.DrawPath(new Pen(c.CellFillColor, 1), gp);
+                            Pen pen = new Pen(c.CellFillColor, 1);
+                            g.DrawPath(pen, gp);
+                            pen.Dispose();
                             pgb.Dispose();
                             gp.Dispose();
                         }
@@ -1503,6 +1517,7 @@ namespace Tetris
             
             // Each redraw begins from the clean scaled background plus the score text; the board
             // cells are then painted over a copy of it in BackgroundImage.
+            this._baseimage.Dispose();
             this._baseimage = (Image)(_cleanbase.Clone());
             Graphics gr = Graphics.FromImage(_baseimage);
             gr.SmoothingMode = SmoothingMode.AntiAlias;
@@ -1528,7 +1543,9 @@ namespace Tetris
                     pgb.CenterColor = c.CellColor;
                     pgb.SurroundColors = new Color[] { c.CellFillColor };
                     gr.FillPath(pgb, gp);
-                    gr.DrawPath(new Pen(c.CellFillColor, 1), gp);
+                    Pen pen = new Pen(c.CellFillColor, 1);
+                    gr.DrawPath(pen, gp);
+                    pen.Dispose();
                     pgb.Dispose();
                     gp.Dispose();
                 }
@@ -1581,9 +1598,7 @@ namespace Tetris
         private TetrisShape NewShape()
         {
             TetrisShape ts;
-            // A new Random is made on each call and seeded from the clock, so calls close together
-            // can return the same piece.
-            Random r = new Random();
+            Random r = _random;
             int numtypes = 0;
             int selectedtype = 0;
             if ((arrShape.Count == 0))

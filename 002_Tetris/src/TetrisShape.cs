@@ -370,9 +370,10 @@ namespace Tetris
 				pgb.CenterColor = _color;
 				pgb.SurroundColors = new Color[] {this._fillcolor};
 				g.FillPath(pgb, path);
-				// The Pen created here is not disposed.
-				g.DrawPath(new Pen(_fillcolor, 1.0f), path);
+				Pen pen = new Pen(_fillcolor, 1.0f);
+				g.DrawPath(pen, path);
 
+				pen.Dispose();
 				pgb.Dispose();
 				path.Dispose();
 			}
