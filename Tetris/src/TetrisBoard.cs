@@ -1529,12 +1529,10 @@ namespace Tetris
             gr = Graphics.FromImage(this.BackgroundImage);
             gr.SmoothingMode = SmoothingMode.AntiAlias;
 
-            Cell c;
             GraphicsPath gp;
             PathGradientBrush pgb;
-            foreach (Cell _cells1 in _cells)
+            foreach (Cell c in _cells)
             {
-                c = _cells1;
                 if (!c.Avail)
                 {
                     gp = new GraphicsPath();
