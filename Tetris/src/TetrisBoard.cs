@@ -1413,7 +1413,7 @@ namespace Tetris
             int imageDestinationX = destinationx;
             int imageDestinationY = destinationy;
 
-            Graphics g = Graphics.FromImage((Image)b);
+            Graphics g = Graphics.FromImage(b);
             Image baseImage = null;
 
             float resize_ratio = 1f;
@@ -1428,11 +1428,11 @@ namespace Tetris
                 // the board size. Example: a 400x400 image on a 200x450 board gives ratio 2, a
                 // source width of 400/2.25 ≈ 177 and srcX ≈ 111. Any exception leaves the crop at
                 // the full board size from the origin.
-                imgaspect = (float)((float)baseImage.Width / (float)baseImage.Height);
-                outputaspect = (float)((float)destinationx / (float)destinationy);
+                imgaspect = (float)baseImage.Width / baseImage.Height;
+                outputaspect = (float)destinationx / destinationy;
                 if (outputaspect > imgaspect)
                 {
-                    resize_ratio = (float)((float)baseImage.Width / destinationx);
+                    resize_ratio = (float)baseImage.Width / destinationx;
                     imageDestinationY = (int)(resize_ratio * destinationy);
                     imageDestinationX = baseImage.Width;
                     srcY = (int)(((float)baseImage.Height - (resize_ratio * destinationy)) / 2);
@@ -1522,7 +1522,7 @@ namespace Tetris
             Graphics gr = Graphics.FromImage(_baseimage);
             gr.SmoothingMode = SmoothingMode.AntiAlias;
             gr.DrawString("Score:" + _score, new Font("Arial", 12, FontStyle.Bold),
-                new SolidBrush(_textcolor), (PointF)new Point(5, 5));
+                new SolidBrush(_textcolor), new PointF(5, 5));
 
             gr.Dispose();
             DrawPicture();
@@ -1559,11 +1559,11 @@ namespace Tetris
                     _ts.DrawShape(_blocksize);
                 }
                 gr.DrawString("Game Paused", new Font("Arial", 14, FontStyle.Bold),
-                    new SolidBrush(_textcolor), (RectangleF)new Rectangle(new Point(0, 0),
+                    new SolidBrush(_textcolor), new Rectangle(new Point(0, 0),
                                                                    this.Size), sf);
 
                 gr.DrawString("Score:" + _score, new Font("Arial", 12, FontStyle.Bold),
-                    new SolidBrush(_textcolor), (PointF)new Point(5, 5));
+                    new SolidBrush(_textcolor), new PointF(5, 5));
                 gr.Dispose();
                 this.Refresh();
             }
@@ -1577,10 +1577,10 @@ namespace Tetris
                 sf.Alignment = StringAlignment.Center;
                 sf.LineAlignment = StringAlignment.Center;
                 gr.DrawString("Game Over", new Font("Arial", 14, FontStyle.Bold),
-                    new SolidBrush(_textcolor), (RectangleF)new Rectangle(new Point(0, 0),
+                    new SolidBrush(_textcolor), new Rectangle(new Point(0, 0),
                                                                    this.Size), sf);
                 gr.DrawString("Score:" + _score, new Font("Arial", 12, FontStyle.Bold),
-                    new SolidBrush(_textcolor), (PointF)new Point(5, 5));
+                    new SolidBrush(_textcolor), new PointF(5, 5));
                 this.Refresh();
             }
             gr.Dispose();

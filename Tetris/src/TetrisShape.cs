@@ -335,10 +335,10 @@ namespace Tetris
 
 				case CellShapeType.Diamond:
 					PointF[] point_Array1 = {
-												new PointF((float)(x * _blocksize) + sx+1, (y * _blocksize) + sy +_blocksize/2f),
-												new PointF((x * _blocksize) + sx + _blocksize/2f, (float)(y * _blocksize) + sy + 1),
-												new PointF((float)(x * _blocksize) + sx + _blocksize - 1, (y * _blocksize) + sy +_blocksize/2f),
-												new PointF((x * _blocksize) + sx + _blocksize/2f, (float)(y * _blocksize) + sy + _blocksize - 1)
+												new PointF((x * _blocksize) + sx+1, (y * _blocksize) + sy +_blocksize/2f),
+												new PointF((x * _blocksize) + sx + _blocksize/2f, (y * _blocksize) + sy + 1),
+												new PointF((x * _blocksize) + sx + _blocksize - 1, (y * _blocksize) + sy +_blocksize/2f),
+												new PointF((x * _blocksize) + sx + _blocksize/2f, (y * _blocksize) + sy + _blocksize - 1)
 											};
 					p.AddPolygon(point_Array1);
 					break;
