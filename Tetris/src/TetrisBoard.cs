@@ -276,8 +276,7 @@ namespace Tetris
                     // delay); timer1_Tick sets the shorter interval itself.
                     timer1.Interval = (_delay * 3 / 2);
                 }
-                int ts = 1;
-                ts = (_delay / 200) * 10;
+                int ts = (_delay / 200) * 10;
                 if (ts <= 0) { ts = 1; }
                 timer2.Interval = ts;
             }
@@ -1596,14 +1595,13 @@ namespace Tetris
         private TetrisShape NewShape()
         {
             TetrisShape ts;
-            Random r = _random;
             int numtypes = 0;
             int selectedtype = 0;
             if ((arrShape.Count == 0))
             {
                 TetrisShapeType[] tst = (TetrisShapeType[])Enum.GetValues(typeof(TetrisShapeType));
                 numtypes = tst.GetLength(0);
-                selectedtype = r.Next(1000) % numtypes;
+                selectedtype = _random.Next(1000) % numtypes;
                 // With no TetrisShape child controls, any shape type can be chosen. Otherwise the
                 // new piece copies the type, block size and colour of a randomly chosen child
                 // template.
@@ -1612,12 +1610,12 @@ namespace Tetris
             else
             {
                 numtypes = arrShape.Count;
-                selectedtype = r.Next(1000) % numtypes;
-                TetrisShape t = (TetrisShape)(arrShape.ToArray()[selectedtype]);
+                selectedtype = _random.Next(1000) % numtypes;
+                TetrisShape t = (TetrisShape)arrShape[selectedtype];
                 ts = TetrisShape.CreateShape(t.ShapeType, t.BlockSize, this.CellShape);
                 ts.TetrisColor = t.TetrisColor;
             }
-            int randx = r.Next(1000) % (_size.Width - 4) + 1;
+            int randx = _random.Next(1000) % (_size.Width - 4) + 1;
             ts.Location = new Point(_blocksize * randx, 0);
             ts.Size = new Size(ts.TetrisShapeSize.Width * _blocksize, ts.TetrisShapeSize.Height * _blocksize);
             return ts;
