@@ -341,7 +341,7 @@ namespace TestTetris {
 			this.tbTetrisDelay.TabIndex = 7;
 			this.tbTetrisDelay.TickFrequency = 100;
 			this.tbTetrisDelay.Value = 500;
-			this.tbTetrisDelay.Scroll += new System.EventHandler(this.tbTetrisDelay_ValueChanged);
+			this.tbTetrisDelay.Scroll += new System.EventHandler(this.tbTetrisDelay_Scroll);
 			// 
 			// label1
 			// 
@@ -418,7 +418,7 @@ namespace TestTetris {
 		/// setting tbTetrisDelay.Value in code does not. The slider starts at the board's delay,
 		/// 500.
 		/// </summary>
-		private void tbTetrisDelay_ValueChanged( object sender, System.EventArgs e ) {
+		private void tbTetrisDelay_Scroll( object sender, System.EventArgs e ) {
 			// Value stays within the slider's range of 100 to 1000 in steps of 100 for small
 			// changes.
 			tetrisBoard2.TetrisDelay = tbTetrisDelay.Value;

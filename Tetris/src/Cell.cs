@@ -5,7 +5,7 @@ namespace Tetris
 {
 	//#########################################################################
 	/// <summary>
-	/// TetrisCell stores data about the individual cells of the board.
+	/// Cell stores data about the individual cells of the board.
 	/// </summary>
 
 	internal class Cell

@@ -147,12 +147,12 @@ namespace Tetris
 			TetrisShape tsb;
 			Random rnd = new Random();
 			TetrisShapeType[] tst = (TetrisShapeType[])Enum.GetValues(typeof(TetrisShapeType));
-			int mx = tst.GetLength(0);
+			int numtypes = tst.GetLength(0);
 			// The modulo keeps the index inside the enum range; a new Random per call means shapes
 			// created in quick succession can repeat.
-			int sct = rnd.Next(1000) % mx;
-			tsb = CreateShape(tst[sct], this._blocksize, this._blockshape);
-			this._shapetype = tst[sct];
+			int selectedtype = rnd.Next(1000) % numtypes;
+			tsb = CreateShape(tst[selectedtype], this._blocksize, this._blockshape);
+			this._shapetype = tst[selectedtype];
 			this._shapesize = tsb._shapesize;
 			this.Size = new Size(this._blocksize * this._shapesize.Width, this._blocksize * this._shapesize.Height);
 			// Setting TetrisColor rather than the field also derives the fill colour.
@@ -334,22 +334,22 @@ namespace Tetris
 					break;
 
 				case CellShapeType.Diamond:
-					PointF[] point_Array1 = {
+					PointF[] diamond = {
 												new PointF((x * _blocksize) + sx+1, (y * _blocksize) + sy +_blocksize/2f),
 												new PointF((x * _blocksize) + sx + _blocksize/2f, (y * _blocksize) + sy + 1),
 												new PointF((x * _blocksize) + sx + _blocksize - 1, (y * _blocksize) + sy +_blocksize/2f),
 												new PointF((x * _blocksize) + sx + _blocksize/2f, (y * _blocksize) + sy + _blocksize - 1)
 											};
-					p.AddPolygon(point_Array1);
+					p.AddPolygon(diamond);
 					break;
 
 				case CellShapeType.Triangle:
-					Point[] point_Array = {
+					Point[] triangle = {
 											 new Point((x * _blocksize) + sx+1, (y * _blocksize) + sy +_blocksize -1),
 											 new Point((x * _blocksize) + sx + _blocksize -1, (y * _blocksize) + sy + _blocksize -1),
 											 new Point((x * _blocksize) + sx + _blocksize/2, (y * _blocksize) + sy + 1)
 										 };
-					p.AddPolygon(point_Array);
+					p.AddPolygon(triangle);
 					break;
 
 			}//switch
